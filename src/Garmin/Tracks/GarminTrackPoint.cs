@@ -1,0 +1,22 @@
+namespace PelnoTia.GPSToolKit.Garmin.Tracks
+{
+	using PelnoTia.GPSToolKit; 
+	
+
+	abstract class GarminTrackPoint
+	{
+		protected const float FLOAT_COMPARISON_TOLERANCE = (float)(.00000000000000000001);
+		/// <summary>
+		/// Marks a value the device does not know (1e25).
+		/// </summary>
+		protected const float UNKNOWN_VALUE = (float)(1e25);
+
+		protected GarminPosition m_Position; 
+		protected uint m_GarminTime; 
+		protected bool m_NewTrackSegment;
+
+		public byte[] RawData; 
+
+		public abstract TrackPoint ToTrackPoint();
+	}
+}
