@@ -234,8 +234,8 @@ namespace PelnoTia.GPSToolKit
 		{
 			get
 			{
-				// Zero counts toward this branch.
-				return ValueInDegrees >= 0;
+				// West is negative; zero counts as eastern.
+				return ValueInDegrees < 0;
 			}
 		}
 	}

@@ -457,6 +457,13 @@ namespace PelnoTia.GPSToolKit
 
         #endregion
         #region Internal Structures
+        [Flags]
+        private enum PURGEMASK : uint
+        {
+            RXABORT = 0x0002,
+            RXCLEAR = 0x0008
+        }
+
         private struct OVERLAPPED
         {
             public int Internal;

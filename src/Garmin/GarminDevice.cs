@@ -15,6 +15,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 	using PelnoTia.GPSToolKit.Garmin.Waypoints;
 	using PelnoTia.GPSToolKit.Garmin.Routes;
 	using PelnoTia.GPSToolKit.Garmin.Tracks;
+	using GPSToolKit = PelnoTia.GPSToolKit;
 
 	#endregion
 

@@ -127,7 +127,7 @@ namespace PelnoTia.GPSToolKit.NMEA
 				else if (tmpPVT.ExtendedFixData.FixMode == ExtendedFixData.FixModeValue.Fix_2D_diff && gsa.FixMode == ExtendedFixData.FixModeValue.Fix_3D)
 					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_3D_diff;
 				else if (tmpPVT.ExtendedFixData.FixMode == ExtendedFixData.FixModeValue.Fix_3D && gsa.FixMode == ExtendedFixData.FixModeValue.Fix_2D)
-					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_2D_diff;
+					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_2D;
 				else if (tmpPVT.ExtendedFixData.FixMode == ExtendedFixData.FixModeValue.Fix_3D_diff && gsa.FixMode == ExtendedFixData.FixModeValue.Fix_2D)
 					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_2D_diff;
 

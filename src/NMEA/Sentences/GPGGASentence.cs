@@ -72,12 +72,12 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 			try
 			{
 				//Fix Valid status
-				string ValidFix = SentenceParts[2];
-				// This reads the latitude field, not a status letter, so FixGood is set only when
-				// that field is exactly one character long.
+				string ValidFix = SentenceParts[6];
+				// The fix quality field: 0 is no fix, any other value a fix. FixGood is set only
+				// when that field is exactly one character long.
 				if(ValidFix.Length==1)
 				{
-					if((ValidFix=="A")||(ValidFix=="a"))
+					if(ValidFix!="0")
 					{
 						FixGood = true;
 					}
