@@ -13,6 +13,8 @@ namespace PelnoTia.GPSToolKit
 	public delegate void PositionUpdateHandler(object sender, PositionUpdateEventArgs e);
 	///<summary>Handles the RawDataReceived event, raised with the raw bytes of each packet or sentence received.</summary>
 	public delegate void RawDataReceivedHandler(object sender, byte[] RawData);
+	///<summary>Handles the NewSatelliteFix event, raised with each completed set of satellites.</summary>
+	public delegate void NewSatelliteFixHandler(object sender, SatelliteUpdateEventArgs e);
 	///<summary>Contains the event args for the PositionUpdate event.</summary>
 	///<remarks>This object contains the Position, LastPositionUpdateTime, TrueCourse, and Speed.  Note that there is no DateTime property associated with this object, as PVT packets are not guaranteed to contain a valid date, and because the DateTime is often not important to most applications.  You can have a date assigned automatically.  See the GPS.AutomaticallyAssignPositionDate property and GPS.GPSTodayDate method.</remarks>
 	/// <seealso cref="PelnoTia.GPSToolKit.GPS.PositionUpdate">GPS.PositionUpdate Event</seealso>

@@ -36,6 +36,11 @@ namespace PelnoTia.GPSToolKit
 		{
 			RaiseEvent(m_PositionUpdateHandler, e);
 		}
+		///<summary>Raises RawDataReceived with the bytes of a packet or sentence.</summary>
+		protected void OnRawDataReceived(byte[] RawData)
+		{
+			RaiseEvent(m_RawDataReceivedHandler, RawData);
+		}
 		///<summary>
 		///Calls each handler of the event. A handler on a Windows Forms control runs on the control's
 		///thread; an exception in a handler comes back as an EventHandlerException.
@@ -98,6 +103,14 @@ namespace PelnoTia.GPSToolKit
 		public abstract string PortName { get; }
 		///<summary>Indicates whether the GPS is connected.</summary>
 		public abstract bool IsGPSConnected { get; }
+		///<summary>Gets the navigation data the GPS reports.</summary>
+		public virtual NavData NavData
+		{
+			get
+			{
+				throw new NotSupportedException();
+			}
+		}
 		///<summary>Downloads the waypoints of the GPS.</summary>
 		public virtual WaypointCollection GetAllWaypoints()
 		{

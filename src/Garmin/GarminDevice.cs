@@ -74,6 +74,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 			    m_RawDataReceivedHandler = RawDataReceived;
 
 			    m_Link = new Link(); 
+			    m_Link.m_GarminSerial.OnRawPacketReceived +=
+			        new LinkProtocol.PhysicalProtocol.GarminSerial.OnRawPacketReceivedHandler(this.OnRawPacketReceived);
 
 			    // The baud rate is set before the port is opened, so it applies when the port
 			    // opens.
@@ -134,6 +136,14 @@ namespace PelnoTia.GPSToolKit.Garmin
 		}
 
 		/// <summary>
+		/// Hands each raw frame that arrives to RawDataReceived.
+		/// </summary>
+		private void OnRawPacketReceived(object sender, LinkProtocol.PhysicalProtocol.GarminSerial.OnRawPacketReceivedEventArgs e)
+		{
+			OnRawDataReceived(e.RawPacket);
+		}
+
+		/// <summary>
 		/// Runs on the link's receive path. Each branch stores decoded data and then signals the
 		/// wait handle that a blocked transfer method is waiting on.
 		/// </summary>
@@ -188,6 +198,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 				m_Waypoints = new WaypointCollection();  
 				m_Routes = new RouteCollection();
 				m_Tracks = new TrackCollection();
+				m_Track = new Track(String.Empty);
 				return; 
 			}
 			#endregion
@@ -205,14 +216,10 @@ namespace PelnoTia.GPSToolKit.Garmin
 					garminTrackHeader = new D310_TrackHeader((TrackHeaderPacket)e.Packet);
 				} 
 				
-				// The new track is added to the collection right away. Later points go into a
-				// fresh unnamed track, which is added only if it holds points when the transfer
-				// completes.
+				// The new track is added to the collection right away, and the points that follow
+				// go into it until the next header.
 				m_Track = new Track(garminTrackHeader.Name); 
 				m_Tracks.Add(m_Track); 
-
-				// Track got added, return new Track object for next track
-				m_Track = new Track(String.Empty); 
 
 				return;
 				
@@ -368,9 +375,9 @@ namespace PelnoTia.GPSToolKit.Garmin
 				else if (tcp.CommandID == CommandIDTable.GetCommandID(
     				CommandIDTable.Commands.Transfer_Trk))
 				{
-					// Adds the trailing track only if it has points, so a download whose headers
-					// carried all the points adds no empty track.
-					if(m_Track.TrackPoints.Count > 0)
+					// Points that came without a header are in the unnamed track, which is added
+					// only if it holds points.
+					if(m_Track.TrackPoints.Count > 0 && m_Tracks.IndexOf(m_Track) < 0)
 						m_Tracks.Add(m_Track); 
 
 					m_UpdateEvents.TrackTransferComplete.Set();

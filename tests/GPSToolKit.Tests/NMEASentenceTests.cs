@@ -10,12 +10,12 @@ namespace PelnoTia.GPSToolKit.Tests
 	/// <summary>NMEA 0183 sentences and the merges of their data.</summary>
 	public class NMEASentenceTests
 	{
-		const string GGA = "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47";
-		const string RMC = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A";
-		const string GSA3D = "$GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*39";
-		const string GSA2D = "$GPGSA,A,2,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*38";
-		const string GSV1 = "$GPGSV,2,1,08,01,40,083,46,02,17,308,41,12,07,344,39,14,22,228,45*75";
-		const string GSV2 = "$GPGSV,2,2,08,04,40,083,46,05,17,308,41,09,07,344,39,24,22,228,45*7D";
+		internal const string GGA = "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47";
+		internal const string RMC = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A";
+		internal const string GSA3D = "$GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*39";
+		internal const string GSA2D = "$GPGSA,A,2,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*38";
+		internal const string GSV1 = "$GPGSV,2,1,08,01,40,083,46,02,17,308,41,12,07,344,39,14,22,228,45*75";
+		internal const string GSV2 = "$GPGSV,2,2,08,04,40,083,46,05,17,308,41,09,07,344,39,24,22,228,45*7D";
 
 		[Fact]
 		public void ChecksumIsCheckedAndTakenOff()
