@@ -131,7 +131,7 @@ namespace PelnoTia.GPSToolKit.Tests
 				route.Waypoints.Add(new Waypoint("C", 5, 6));
 				gps.AddRoute(route);
 				RouteCollection routes = gps.GetAllRoutes();
-				Assert.Equal(1, routes.Count);
+				Assert.Single(routes);
 				Assert.Equal("RTE1", routes[0].Name);
 				Assert.Equal(3, routes[0].Waypoints.Count);
 				Assert.Equal("B", routes[0].Waypoints[1].Name);
@@ -167,7 +167,7 @@ namespace PelnoTia.GPSToolKit.Tests
 				Assert.Equal(10.1, tracks[0].TrackPoints[1].Position.Latitude.ValueInDegrees, 6);
 				Assert.Equal(250, tracks[0].TrackPoints[1].Position.Altitude.ValueInMeters, 3);
 				Assert.Equal("TRK2", tracks[1].Name);
-				Assert.Equal(1, tracks[1].TrackPoints.Count);
+				Assert.Single(tracks[1].TrackPoints);
 				Assert.Equal(40, tracks[1].TrackPoints[0].Position.Longitude.ValueInDegrees, 6);
 				Assert.Equal(2, gps.GetAllTracks().Count);
 			}

@@ -58,7 +58,7 @@ namespace PelnoTia.GPSToolKit.Tests
 			Assert.Equal(41.4848, last.Speed.ValueInKPH, 4);
 			Assert.Equal(ExtendedFixData.FixModeValue.Fix_3D, last.ExtendedFixData.FixMode);
 
-			Assert.Equal(1, m_SatelliteSets.Count);
+			Assert.Single(m_SatelliteSets);
 			SatelliteCollection satellites = (SatelliteCollection)m_SatelliteSets[0];
 			Assert.Equal(8, satellites.Count);
 			Assert.Equal(1, satellites[0].PRN);
