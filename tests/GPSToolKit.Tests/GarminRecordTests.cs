@@ -26,7 +26,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		}
 
 		/// <summary>An unstuffed frame as GarminSerial hands it to Link: DLE, ID, size, data, checksum, DLE, ETX.</summary>
-		internal static byte[] Frame(byte ID, byte[] Data)
+		private static byte[] Frame(byte ID, byte[] Data)
 		{
 			byte[] frame = new byte[Data.Length + 6];
 			frame[0] = 0x10;
@@ -45,7 +45,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		}
 
 		/// <summary>A protocol array packet: a tag byte and a little-endian number for each entry.</summary>
-		internal static ProtocolArrayPacket ProtocolArray(string Entries)
+		private static ProtocolArrayPacket ProtocolArray(string Entries)
 		{
 			string[] names = Entries.Split(' ');
 			byte[] data = new byte[names.Length * 3];
