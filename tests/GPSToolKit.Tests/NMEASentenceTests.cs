@@ -144,7 +144,7 @@ namespace PelnoTia.GPSToolKit.Tests
 			nav = new NMEANavData(new GPWPLSentence("$GPWPL,4917.16,N,12310.64,W,003*65")).MergeNavData(nav);
 			nav = new NMEANavData(new GPRTESentence("$GPRTE,2,1,c,0,003*1B")).MergeNavData(nav);
 			Assert.Null(nav.ActiveRoute);
-			nav = new NMEANavData(new GPRTESentence("$GPRTE,2,2,c,0,004*1F")).MergeNavData(nav);
+			nav = new NMEANavData(new GPRTESentence("$GPRTE,2,2,c,0,005*1E")).MergeNavData(nav);
 			Assert.Equal("0", nav.ActiveRoute.Name);
 			Assert.Equal(2, nav.ActiveRoute.Waypoints.Count);
 			Assert.Equal("003", nav.ActiveRoute.Waypoints[0].Name);
