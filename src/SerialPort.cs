@@ -365,6 +365,9 @@ namespace PelnoTia.GPSToolKit
         /// </summary>
         public void Close()
         {
+            // A port whose Open failed has no monitor thread and nothing to close.
+            if (m_EventMonitorThread == null)
+                return;
             //cleanup the EventMonitor Thread:
             m_EndEventHandler.Set();
             // Joining from the monitor thread itself would deadlock.

@@ -213,6 +213,12 @@ namespace PelnoTia.GPSToolKit.Tests
 				Assert.Throws<NoGPSDetectedException>(delegate { new GPSToolKit().Open(line.PortName, 9600, Protocol.Garmin); });
 			}
 		}
+
+		[Fact]
+		public void OpenOfMissingPortThrowsPortOpen()
+		{
+			Assert.Throws<PortOpenException>(delegate { new GPSToolKit().Open("/tmp/no-such-port", 9600, Protocol.Garmin); });
+		}
 	}
 
 	/// <summary>Switching the receiver off, on a stand-in of its own.</summary>

@@ -103,6 +103,11 @@ namespace PelnoTia.GPSToolKit.Tests
 			Assert.Throws<InvalidPacketException>(delegate { PacketIDTable.GetPacketID(typeof(TrackHeaderPacket)); });
 			Assert.Equal(21, CommandIDTable.GetCommandID(CommandIDTable.Commands.Transfer_Wpt));
 			Assert.Throws<CommandNotSupportedException>(delegate { CommandIDTable.GetCommandID(CommandIDTable.Commands.Transfer_Trk); });
+
+			// A transfer complete carries the number of the command it ends, which A011 numbers its own way.
+			UseProtocols("P000 L001 A011 A100 D108");
+			TransferCompletePacket done = (TransferCompletePacket)new Link().CreatePacket(Frame(0x0C, new byte[] { 21, 0 }));
+			Assert.Equal(21, done.CommandID);
 		}
 
 		[Fact]

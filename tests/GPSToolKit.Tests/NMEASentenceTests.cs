@@ -90,6 +90,10 @@ namespace PelnoTia.GPSToolKit.Tests
 			Assert.Equal(46, sat.SNR);
 			Assert.False(sat.UsedInFix);
 			Assert.True(((Satellite)current[(short)24]).UsedInFix);
+
+			// Satellite 31 is not tracked: its empty SNR is not satellite 22's.
+			GPGSVSentence untracked = new GPGSVSentence("$GPGSV,2,2,06,22,25,090,35,31,05,180,*79");
+			Assert.Equal(GPSToolKit.DATA_NOT_VALID, ((Satellite)untracked.SatelliteArray[1]).SNR);
 		}
 
 		[Fact]

@@ -15,15 +15,15 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 			char[] seps = {','};
 			string[] x = sentence.Split(seps, 50);
 			//Create a satelite from the nmea sentence
-			short prn = GPSToolKit.DATA_NOT_VALID;
-			Angle elevation = null;
-			Angle azimuth = null;
-			short stn = GPSToolKit.DATA_NOT_VALID;
 			// Each satellite takes four fields starting at 4: PRN, elevation, azimuth and SNR.
 			for(int idx = 4; idx < x.Length - 1; idx += 4)
 			{
 				//start by trying to get all the satellites.  For those that we can't, we just set them as
 				//invalid.  Which is fine, though, because we check that before using them later in this class.
+				short prn = GPSToolKit.DATA_NOT_VALID;
+				Angle elevation = null;
+				Angle azimuth = null;
+				short stn = GPSToolKit.DATA_NOT_VALID;
 				try
 				{
 					prn = Convert.ToInt16(x[idx]);
