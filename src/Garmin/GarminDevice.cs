@@ -131,8 +131,9 @@ namespace PelnoTia.GPSToolKit.Garmin
 			}
 
 			// AutoReset is false, so the timer is restarted by hand whether or not the poll
-			// succeeded.
-			ConnectionTimer.Start();
+			// succeeded, until the device is disposed.
+			if (!m_disposed)
+				ConnectionTimer.Start();
 		}
 
 		/// <summary>
@@ -209,8 +210,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 
 				GarminTrackHeader garminTrackHeader = null;
 			
-				// Only D310 headers are decoded here. With any other header type garminTrackHeader
-				// stays null and reading its Name throws.
+				// Only D310 headers are decoded here. A header of any other type still starts a
+				// new track, with no name.
 				if (m_SupportedAppProtocols.Contains(DataTypes.D310_TrkHdrType))
 				{
 					garminTrackHeader = new D310_TrackHeader((TrackHeaderPacket)e.Packet);
@@ -218,7 +219,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 				
 				// The new track is added to the collection right away, and the points that follow
 				// go into it until the next header.
-				m_Track = new Track(garminTrackHeader.Name); 
+				m_Track = new Track(garminTrackHeader != null ? garminTrackHeader.Name : String.Empty); 
 				m_Tracks.Add(m_Track); 
 
 				return;
@@ -476,6 +477,10 @@ namespace PelnoTia.GPSToolKit.Garmin
 
 			TransferCompletePacket transferCompletePacket = new TransferCompletePacket(CommandIDTable.Commands.Transfer_Wpt); 
 			bool ACKReceived = m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs); 
+			if (!ACKReceived)
+			{
+				throw new ACKNotReceivedException();
+			}
 		}
 
 		public void TransferRouteToGPS(WaypointCollection WptColl)
@@ -505,10 +510,10 @@ namespace PelnoTia.GPSToolKit.Garmin
 			}
 			
 			GarminRouteHeader 
-				garminRouteHeader = new GarminRouteHeader(); 
+				garminRouteHeader = new D200_RouteHeader(0); 
 
-			// With D200, the header object created above is sent unchanged. Otherwise a D201 or
-			// D202 header carrying the route name is used.
+			// With D200, the header created above, route number 0, is sent unchanged. Otherwise a
+			// D201 or D202 header carrying the route name is used.
 			if (!m_SupportedAppProtocols.Contains(DataTypes.D200_RteHeaderType))
 			{
 				if (m_SupportedAppProtocols.Contains(DataTypes.D201_RteHeaderType))
@@ -594,7 +599,10 @@ namespace PelnoTia.GPSToolKit.Garmin
 
 			TransferCompletePacket transferCompletePacket = 
 				new TransferCompletePacket(CommandIDTable.Commands.Transfer_Rte); 
-			m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs); 
+			if (!m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs))
+			{
+				throw new ACKNotReceivedException();
+			}
 		}
 
 		public RouteCollection TransferRoutesFromGPS()
@@ -627,8 +635,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 
         public void TransferTrackToGPS(Track track)
 		{
-			// Points plus one, with one more for A301 or A302 header: 10 points with a header
-			// gives 12.
+			// Points plus one, with one more for a D310 header under A301 or A302: 10 points with
+			// a header gives 12. A D311 header is not sent, so it is not counted.
 			int nRecordCount = track.TrackPoints.Count + 1; 
 
 			if (m_SupportedAppProtocols.Contains( 
@@ -636,7 +644,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 				m_SupportedAppProtocols.Contains( 
 				ApplicationProtocols.A302_TrackLogTransferProtocol) )
 			{
-				nRecordCount++; // Add extra if using track header
+				if (m_SupportedAppProtocols.Contains(DataTypes.D310_TrkHdrType))
+					nRecordCount++; // Add extra if using track header
 			}
 
 			RecordsPacket recordsPacket = new RecordsPacket((ushort)nRecordCount);
@@ -690,7 +699,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 				{
 					garminTrackPoint = new D301_TrackPoint(trkPt);
 				}
-				else if	(!m_SupportedAppProtocols.Contains(DataTypes.D302_TrkPointType))
+				else
 				{ 
 					throw new GPSToolKit.Exceptions.ProtocolNotSupportedException(m_SupportedAppProtocols); 
 				}
@@ -704,6 +713,10 @@ namespace PelnoTia.GPSToolKit.Garmin
 
 			TransferCompletePacket transferCompletePacket = new TransferCompletePacket(CommandIDTable.Commands.Transfer_Trk); 
 			bool ACKReceived = m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs); 
+			if (!ACKReceived)
+			{
+				throw new ACKNotReceivedException();
+			}
 		}
 
 		public TrackCollection TransferTracksFromGPS()
@@ -784,9 +797,13 @@ namespace PelnoTia.GPSToolKit.Garmin
 
 		protected override void Dispose(bool disposing)
 		{
-			// The serial port is closed only on the first call; later calls do nothing.
+			// The serial port is closed only on the first call; later calls do nothing. The
+			// watchdog stops polling and no more packets are handled.
 			if (!m_disposed)
 			{
+				if (ConnectionTimer != null)
+					ConnectionTimer.Stop();
+				m_Link.OnPacketReceived -= new Link.OnPacketReceivedHandler(this.OnPacketReceived);
 				m_Link.m_GarminSerial.SerialPort.Close();
 			}
 

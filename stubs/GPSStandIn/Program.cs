@@ -1,7 +1,8 @@
 // Stand-in for a GPS receiver on the other end of a serial line (here the second end of a socat pty
 // pair), so that the library can be run where no receiver is plugged in. It is not a receiver model:
-//   garmin PORT LAT LON ALT EAST NORTH
-//     the receiver side of the Garmin serial link protocol: product data and protocol array,
+//   garmin PORT LAT LON ALT EAST NORTH [PROTOCOLS]
+//     the receiver side of the Garmin serial link protocol: product data and protocol array
+//     (PROTOCOLS, comma-separated, e.g. P000,L001,A010,A100,D108; the default in m_Protocols),
 //     downloads of what was uploaded (kept as received, never decoded), D800 PVT records moving
 //     from LAT, LON (degrees) and ALT (metres) at EAST, NORTH (m/s), and power off.
 //   nmea PORT FILE
@@ -39,6 +40,7 @@ namespace PelnoTia.GPSToolKit.Stubs
 		private ArrayList[] m_Held = new ArrayList[9];
 		private ArrayList m_Upload = new ArrayList();
 		private double m_Lat, m_Lon, m_Alt, m_East, m_North;
+		private string m_Protocols = "P000 L001 A010 A100 D108 A201 D202 D108 D210 A301 D310 D301 A800 D800";
 		private DateTime m_Start = DateTime.UtcNow;
 
 		static int Main(string[] args)
@@ -55,12 +57,12 @@ namespace PelnoTia.GPSToolKit.Stubs
 				}
 				Thread.Sleep(Timeout.Infinite);
 			}
-			if (args.Length == 7 && args[0] == "garmin")
+			if ((args.Length == 7 || args.Length == 8) && args[0] == "garmin")
 			{
 				new GPSStandIn(args).Run();
 				return 0;
 			}
-			Console.Error.WriteLine("usage: GPSStandIn.exe garmin PORT LAT LON ALT EAST NORTH | nmea PORT FILE");
+			Console.Error.WriteLine("usage: GPSStandIn.exe garmin PORT LAT LON ALT EAST NORTH [PROTOCOLS] | nmea PORT FILE");
 			return 2;
 		}
 
@@ -73,6 +75,10 @@ namespace PelnoTia.GPSToolKit.Stubs
 			m_Alt = Convert.ToDouble(args[4], CultureInfo.InvariantCulture);
 			m_East = Convert.ToDouble(args[5], CultureInfo.InvariantCulture);
 			m_North = Convert.ToDouble(args[6], CultureInfo.InvariantCulture);
+			if (args.Length == 8)
+			{
+				m_Protocols = args[7].Replace(',', ' ');
+			}
 			for (int i = 0; i < m_Held.Length; i++)
 			{
 				m_Held[i] = new ArrayList();
@@ -126,7 +132,7 @@ namespace PelnoTia.GPSToolKit.Stubs
 					BitConverter.GetBytes((short)100).CopyTo(product, 2);
 					description.CopyTo(product, 4);
 					Enqueue(0xFF, product);
-					Enqueue(0xFD, ProtocolArray("P000 L001 A010 A100 D108 A201 D202 D108 D210 A301 D310 D301 A800 D800"));
+					Enqueue(0xFD, ProtocolArray(m_Protocols));
 				}
 				else if (ID == 0x0A)
 				{

@@ -34,7 +34,9 @@ namespace PelnoTia.GPSToolKit.Tests
 		{
 			GPSToolKit gps = new GPSToolKit();
 			ManualResetEvent connected = new ManualResetEvent(false);
+			ManualResetEvent disconnected = new ManualResetEvent(false);
 			gps.GPSConnected += delegate { connected.Set(); };
+			gps.GPSDisconnected += delegate { disconnected.Set(); };
 			gps.Open(m_Line.PortName, 9600, Protocol.Garmin);
 			try
 			{
@@ -52,6 +54,8 @@ namespace PelnoTia.GPSToolKit.Tests
 			{
 				gps.Close();
 			}
+			// A closed receiver is no longer polled, so it is not reported gone.
+			Assert.False(disconnected.WaitOne(6000));
 		}
 
 		[Fact]
@@ -118,11 +122,11 @@ namespace PelnoTia.GPSToolKit.Tests
 			}
 		}
 
-		[Fact]
-		public void RouteUploadedDownloadsBack()
+		/// <summary>Uploads the route RTE1 of three waypoints to the receiver on the port, and downloads its routes.</summary>
+		internal static RouteCollection RouteRoundTrip(string PortName)
 		{
 			GPSToolKit gps = new GPSToolKit();
-			gps.Open(m_Line.PortName, 9600, Protocol.Garmin);
+			gps.Open(PortName, 9600, Protocol.Garmin);
 			try
 			{
 				Route route = new Route("RTE1");
@@ -130,18 +134,24 @@ namespace PelnoTia.GPSToolKit.Tests
 				route.Waypoints.Add(new Waypoint("B", 3, 4));
 				route.Waypoints.Add(new Waypoint("C", 5, 6));
 				gps.AddRoute(route);
-				RouteCollection routes = gps.GetAllRoutes();
-				Assert.Single(routes);
-				Assert.Equal("RTE1", routes[0].Name);
-				Assert.Equal(3, routes[0].Waypoints.Count);
-				Assert.Equal("B", routes[0].Waypoints[1].Name);
-				Assert.Equal(5, routes[0].Waypoints[2].Position.Latitude.ValueInDegrees, 6);
-				Assert.Equal(6, routes[0].Waypoints[2].Position.Longitude.ValueInDegrees, 6);
+				return gps.GetAllRoutes();
 			}
 			finally
 			{
 				gps.Close();
 			}
+		}
+
+		[Fact]
+		public void RouteUploadedDownloadsBack()
+		{
+			RouteCollection routes = RouteRoundTrip(m_Line.PortName);
+			Assert.Single(routes);
+			Assert.Equal("RTE1", routes[0].Name);
+			Assert.Equal(3, routes[0].Waypoints.Count);
+			Assert.Equal("B", routes[0].Waypoints[1].Name);
+			Assert.Equal(5, routes[0].Waypoints[2].Position.Latitude.ValueInDegrees, 6);
+			Assert.Equal(6, routes[0].Waypoints[2].Position.Longitude.ValueInDegrees, 6);
 		}
 
 		[Fact]
@@ -243,6 +253,65 @@ namespace PelnoTia.GPSToolKit.Tests
 				gps.ShutOffGPS();
 				Assert.True(disconnected.WaitOne(20000));
 				Assert.False(gps.IsGPSConnected);
+			}
+			finally
+			{
+				gps.Close();
+			}
+		}
+
+	}
+
+	/// <summary>Routes and tracks in the record types of another receiver: D200 route headers, D311 track headers, D302 track points.</summary>
+	public class GarminOtherFormatsTests : IClassFixture<GarminOtherFormatsLine>
+	{
+		private GarminOtherFormatsLine m_Line;
+
+		public GarminOtherFormatsTests(GarminOtherFormatsLine Line)
+		{
+			m_Line = Line;
+		}
+
+		[Fact]
+		public void RouteUnderD200HeaderDownloadsBack()
+		{
+			RouteCollection routes = GarminJobTests.RouteRoundTrip(m_Line.PortName);
+			// A D200 header holds only a route number.
+			Assert.Single(routes);
+			Assert.Equal("0", routes[0].Name);
+			Assert.Equal(3, routes[0].Waypoints.Count);
+		}
+
+		[Fact]
+		public void TracksUnderD311HeadersAreEachATrack()
+		{
+			GPSToolKit gps = new GPSToolKit();
+			gps.Open(m_Line.PortName, 9600, Protocol.Garmin);
+			try
+			{
+				// The library uploads no D311 header, so the receiver is given two as raw frames.
+				gps.WriteRawBinaryToGPS(GarminRecordTests.Frame(0x1B, new byte[] { 2, 0 }));
+				gps.WriteRawBinaryToGPS(GarminRecordTests.Frame(0x63, new byte[] { 0, 0 }));
+				gps.WriteRawBinaryToGPS(GarminRecordTests.Frame(0x63, new byte[] { 1, 0 }));
+				gps.WriteRawBinaryToGPS(GarminRecordTests.Frame(0x0C, new byte[] { 6, 0 }));
+				Assert.Equal(2, gps.GetAllTracks().Count);
+			}
+			finally
+			{
+				gps.Close();
+			}
+		}
+
+		[Fact]
+		public void TrackUploadInD302PointsIsNotSupported()
+		{
+			GPSToolKit gps = new GPSToolKit();
+			gps.Open(m_Line.PortName, 9600, Protocol.Garmin);
+			try
+			{
+				Track track = new Track("TRK1");
+				track.TrackPoints.Add(new TrackPoint(10, 20, true));
+				Assert.Throws<ProtocolNotSupportedException>(delegate { gps.AddTrack(track); });
 			}
 			finally
 			{

@@ -26,7 +26,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		}
 
 		/// <summary>An unstuffed frame as GarminSerial hands it to Link: DLE, ID, size, data, checksum, DLE, ETX.</summary>
-		private static byte[] Frame(byte ID, byte[] Data)
+		internal static byte[] Frame(byte ID, byte[] Data)
 		{
 			byte[] frame = new byte[Data.Length + 6];
 			frame[0] = 0x10;

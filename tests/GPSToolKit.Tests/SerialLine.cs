@@ -26,7 +26,7 @@ namespace PelnoTia.GPSToolKit.Tests
 			}
 		}
 
-		/// <summary>Starts the stand-in on the other end, as "garmin LAT LON ALT EAST NORTH" or "nmea FILE".</summary>
+		/// <summary>Starts the stand-in on the other end, as "garmin LAT LON ALT EAST NORTH [PROTOCOLS]" or "nmea FILE".</summary>
 		public void StartStandIn(string Mode, string Arguments)
 		{
 			string dir = Path.GetDirectoryName(new Uri(typeof(SerialLine).Assembly.CodeBase).LocalPath);
@@ -56,6 +56,15 @@ namespace PelnoTia.GPSToolKit.Tests
 		public GarminLine()
 		{
 			StartStandIn("garmin", "37.5 -122.25 100 3 4");
+		}
+	}
+
+	/// <summary>A line with the Garmin stand-in reporting D200 route headers, D311 track headers and D302 track points.</summary>
+	public class GarminOtherFormatsLine : SerialLine
+	{
+		public GarminOtherFormatsLine()
+		{
+			StartStandIn("garmin", "37.5 -122.25 100 3 4 P000,L001,A010,A100,D108,A200,D200,D108,A301,D311,D302,A800,D800");
 		}
 	}
 }

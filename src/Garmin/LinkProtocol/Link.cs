@@ -30,10 +30,10 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
         #region Variables
 
         /// <summary>
-        /// Filled on the serial receive thread and drained by SendPacket's waiting thread; holds
-        /// only Ack and Nak packets.
+        /// Filled on the serial receive thread and drained by SendPacket's waiting thread, so it is
+        /// synchronized; holds only Ack and Nak packets.
         /// </summary>
-        Queue AckNakQueue = new Queue();
+        Queue AckNakQueue = Queue.Synchronized(new Queue());
         AutoResetEvent AckNakReceived = new AutoResetEvent(false);
 
 
@@ -112,6 +112,8 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
             byte PacketID = packet[1];
             if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(AckPacket)))
                 return new AckPacket(packet);
+            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(NakPacket)))
+                return new NakPacket(packet);
             if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(ProductDataPacket)))
                 return new ProductDataPacket(packet);
             if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(ProtocolArrayPacket)))

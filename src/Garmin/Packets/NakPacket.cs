@@ -14,6 +14,15 @@ namespace PelnoTia.GPSToolKit.Garmin.Packets
 		}
 
 		/// <summary>
+		/// The first payload byte is the ID of the packet being refused.
+		/// </summary>
+		public NakPacket(byte[] packet)
+		{
+			SetRawData(packet);
+			NakPacketID = RawData[0];
+		}
+
+		/// <summary>
 		/// Same ID as the fixed entry for NakPacket in PacketIDTable.
 		/// </summary>
 		public override byte PacketID

@@ -21,6 +21,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Routes
         public D201_RouteHeader(string Name)
         {
             RouteNum = 0;
+            this.Name = Name;
             m_Comment = Name;
 
             BuildRawData();

@@ -28,8 +28,9 @@ namespace PelnoTia.GPSToolKit.Garmin.Routes
 		public D200_RouteHeader(byte RouteNumber)
 		{
 			// This is the same naming as when the header is read from a packet, so both directions
-			// agree.
+			// agree. The record is the route number byte alone.
 			Name = RouteNumber.ToString();
+			RawData = new byte[] { RouteNumber };
 		}
 	}
 }
