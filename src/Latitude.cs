@@ -28,8 +28,8 @@ namespace PelnoTia.GPSToolKit
 		/// <param name="LatInDecimalDegrees">Latitude value in decimal degrees.</param>
 		public Latitude(double LatInDecimalDegrees)
 		{
-			// Both ends are excluded, so the poles at exactly 90 and -90 are rejected.
-			if(LatInDecimalDegrees >= 90 || LatInDecimalDegrees <= -90)
+			// Both ends are included, so the poles at exactly 90 and -90 are taken.
+			if(LatInDecimalDegrees > 90 || LatInDecimalDegrees < -90)
 			{
 				throw new ArgumentException("Latitude must be between -90 and 90 degrees.");
 			}

@@ -52,8 +52,9 @@ namespace PelnoTia.GPSToolKit
             if (DataReceived != null)
             {
                 // BeginInvoke raises the event on a thread-pool thread, so the monitor thread does
-                // not wait for handlers. It throws if more than one handler is attached.
-                DataReceived.BeginInvoke(this, new EventArgs(), null, null);
+                // not wait for handlers. It takes one handler at a time.
+                foreach (System.EventHandler Handler in DataReceived.GetInvocationList())
+                    Handler.BeginInvoke(this, new EventArgs(), null, null);
             }
         }
 
@@ -119,7 +120,7 @@ namespace PelnoTia.GPSToolKit
                 dcb.StopBits = (byte)0;// ONESTOPBIT;
 
                 // DCB packs these flags as bitfields in Flags; these separate uint fields follow
-                // the structure, so they shift its layout rather than setting bits.
+                // the native structure, so they are packed into Flags below.
                 dcb.fDtrControl = 0;
                 dcb.fOutxDsrFlow = 0;
                 dcb.fRtsControl = 0;
@@ -143,6 +144,13 @@ namespace PelnoTia.GPSToolKit
 
                 dcb.fParity = 1;
                 dcb.fAbortOnError = 0;
+
+                // The bits of the flags set above are replaced; fBinary, fDsrSensitivity and
+                // fErrorChar keep the port's values.
+                dcb.Flags = (dcb.Flags & ~0x7BBEu) | (dcb.fParity << 1) | (dcb.fOutxCtsFlow << 2)
+                    | (dcb.fOutxDsrFlow << 3) | (dcb.fDtrControl << 4) | (dcb.fTXContinueOnXoff << 7)
+                    | (dcb.fOutX << 8) | (dcb.fInX << 9) | (dcb.fNull << 11) | (dcb.fRtsControl << 12)
+                    | (dcb.fAbortOnError << 14);
 
 
                 Success = SetCommState(m_hCom, ref dcb);
@@ -242,9 +250,11 @@ namespace PelnoTia.GPSToolKit
             int Tick = Environment.TickCount;
             while (m_internalBuffer.Count < NumBytesToRead)
             {
-                // Reset before the count check on the next pass; a byte arriving between the check
-                // and the Reset is only seen on the monitor's next read.
+                // The count is checked again after the Reset, so bytes queued between the check
+                // above and the Reset are not waited for.
                 m_NewDataReceivedEvent.Reset();
+                if (m_internalBuffer.Count >= NumBytesToRead)
+                    break;
                 if (Timeout > 0)
                 {
                     int msecsLeft = Timeout - (Environment.TickCount - Tick);
@@ -298,10 +308,9 @@ namespace PelnoTia.GPSToolKit
                     fixed (byte* p = Buffer)
                     {
                         ReadFile(m_hCom, p, NumUARTBytes, &NumBytes, 0);
-                        for (int i = 0; i < Buffer.Length; i++)
+                        // Only the bytes ReadFile read are queued.
+                        for (int i = 0; i < NumBytes; i++)
                             m_internalBuffer.Enqueue(Buffer[i]);
-                        // Enqueues the whole buffer even if ReadFile returned fewer bytes than
-                        // asked.
                         return Buffer;
                     }
                 }
@@ -346,13 +355,22 @@ namespace PelnoTia.GPSToolKit
         {
             if (m_hCom == IntPtr.Zero)
                 throw new PortClosedException();
-            m_internalBuffer.Clear(); //this is just to keep it cleared up...
-            // Clears the internal queue and the driver's receive queue, so data already received
-            // is thrown away.
-            bool Success = PurgeComm(m_hCom, ((uint)(PURGEMASK.RXABORT | PURGEMASK.RXCLEAR)));
-            if (!Success)
+            try
             {
-                throw new PurgeCommException();
+                // Holds the buffer mutex, as the monitor thread does while it fills the queue.
+                m_BufferMutex.WaitOne();
+                m_internalBuffer.Clear(); //this is just to keep it cleared up...
+                // Clears the internal queue and the driver's receive queue, so data already
+                // received is thrown away.
+                bool Success = PurgeComm(m_hCom, ((uint)(PURGEMASK.RXABORT | PURGEMASK.RXCLEAR)));
+                if (!Success)
+                {
+                    throw new PurgeCommException();
+                }
+            }
+            finally
+            {
+                m_BufferMutex.ReleaseMutex();
             }
         }
         #endregion
@@ -393,7 +411,16 @@ namespace PelnoTia.GPSToolKit
             while (!m_EndEventHandler.WaitOne(100, true))
             {
 
-                byte[] bytes = ReadUARTToInternalBuffer();
+                byte[] bytes;
+                try
+                {
+                    bytes = ReadUARTToInternalBuffer();
+                }
+                catch (ClearCommErrorException)
+                {
+                    // The device is gone: the monitor ends and closes the handle below.
+                    break;
+                }
                 if (bytes.Length > 0)
                 {
                     m_NewDataReceivedEvent.Set();

@@ -231,7 +231,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		}
 	}
 
-	/// <summary>Switching the receiver off, on a stand-in of its own.</summary>
+	/// <summary>Switching the receiver off, and a receiver gone, each on a stand-in of its own.</summary>
 	public class GarminShutOffTests : IClassFixture<GarminLine>
 	{
 		private GarminLine m_Line;
@@ -260,6 +260,26 @@ namespace PelnoTia.GPSToolKit.Tests
 			}
 		}
 
+		[Fact]
+		public void LineGoneThenDisconnected()
+		{
+			GPSToolKit gps = new GPSToolKit();
+			ManualResetEvent disconnected = new ManualResetEvent(false);
+			gps.GPSDisconnected += delegate { disconnected.Set(); };
+			GarminLine line = new GarminLine();
+			gps.Open(line.PortName, 9600, Protocol.Garmin);
+			try
+			{
+				// The line goes, as when the receiver is unplugged.
+				line.Dispose();
+				Assert.True(disconnected.WaitOne(20000));
+				Assert.False(gps.IsPortOpen);
+			}
+			finally
+			{
+				gps.Close();
+			}
+		}
 	}
 
 	/// <summary>Routes and tracks in the record types of another receiver: D200 route headers, D311 track headers, D302 track points.</summary>

@@ -60,7 +60,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		[Fact]
 		public void CoordinatesOutOfRangeAreRefused()
 		{
-			Assert.Throws<ArgumentException>(delegate { new Latitude(90); });
+			Assert.Throws<ArgumentException>(delegate { new Latitude(90.5); });
 			Assert.Throws<ArgumentException>(delegate { new Longitude(-180); });
 		}
 

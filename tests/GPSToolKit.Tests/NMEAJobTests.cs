@@ -97,6 +97,30 @@ namespace PelnoTia.GPSToolKit.Tests
 		}
 
 		[Fact]
+		public void PortDataReachesEveryHandler()
+		{
+			using (SerialLine line = new SerialLine())
+			{
+				SerialPort port = new SerialPort();
+				port.Open(line.PortName);
+				try
+				{
+					ManualResetEvent first = new ManualResetEvent(false);
+					ManualResetEvent second = new ManualResetEvent(false);
+					port.DataReceived += delegate { first.Set(); };
+					port.DataReceived += delegate { second.Set(); };
+					line.StartStandIn("nmea", m_LogFile);
+					Assert.True(first.WaitOne(5000));
+					Assert.True(second.WaitOne(5000));
+				}
+				finally
+				{
+					port.Close();
+				}
+			}
+		}
+
+		[Fact]
 		public void LogFileReplaysToFileComplete()
 		{
 			ManualResetEvent complete = new ManualResetEvent(false);
