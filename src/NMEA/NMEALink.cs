@@ -151,22 +151,24 @@ namespace PelnoTia.GPSToolKit.NMEA
 				//stored itself
 				
 				//read all of the contents of the queue for the sentence
+				// The queued bytes are copied before the queue is cleared, so the event
+				// arguments keep their own array. The queue is cleared before any handler
+				// runs, and whether or not one is subscribed.
+				byte[] buffer = new byte[m_sentence.Count];
+				m_sentence.CopyTo(buffer, 0);
+
+				//clear the queue
+				m_sentence.Clear();
+
 				if(OnSentenceReceived != null)
 				{
 					string s; 
-					// The queued bytes are copied before the queue is cleared, so the event
-					// arguments keep their own array.
-					byte[] buffer = new byte[m_sentence.Count];
-					m_sentence.CopyTo(buffer, 0);
 					
 					//decode the message
 					s = encoder.GetString(buffer);
 					
 					//raise the event that we got a sentence.
 					OnSentenceReceived(this, new OnSentenceReceivedEventArgs(s, buffer));
-					
-					//clear the queue
-					m_sentence.Clear();
 				}
 			}
 			//else if the received character is a carriage return

@@ -41,9 +41,13 @@ namespace PelnoTia.GPSToolKit.NMEA
 
 				// A bad GGA fix always marks the fix unusable. Otherwise GGA may only set a 2D
 				// mode, and never downgrades an existing 3D mode, because 3D information comes
-				// from GSA.
+				// from GSA; a 3D mode only takes GGA's differential flag.
 				if (!gga.FixGood)
 					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_Unusable;
+				else if (gga.FixMode == ExtendedFixData.FixModeValue.Fix_2D && tmpPVT.ExtendedFixData.FixMode == ExtendedFixData.FixModeValue.Fix_3D_diff)
+					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_3D;
+				else if (gga.FixMode == ExtendedFixData.FixModeValue.Fix_2D_diff && tmpPVT.ExtendedFixData.FixMode == ExtendedFixData.FixModeValue.Fix_3D)
+					tmpPVT.ExtendedFixData.FixMode = ExtendedFixData.FixModeValue.Fix_3D_diff;
 				else if  ( (gga.FixMode == ExtendedFixData.FixModeValue.Fix_2D && tmpPVT.ExtendedFixData.FixMode != ExtendedFixData.FixModeValue.Fix_3D)
 					|| (gga.FixMode == ExtendedFixData.FixModeValue.Fix_2D_diff && tmpPVT.ExtendedFixData.FixMode != ExtendedFixData.FixModeValue.Fix_3D_diff) )
 					tmpPVT.ExtendedFixData.FixMode = gga.FixMode;

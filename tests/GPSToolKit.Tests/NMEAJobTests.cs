@@ -125,6 +125,16 @@ namespace PelnoTia.GPSToolKit.Tests
 		{
 			ManualResetEvent complete = new ManualResetEvent(false);
 			m_GPS.FileComplete += delegate { complete.Set(); };
+			// A handler that throws at the first position costs no later sentence.
+			bool thrown = false;
+			m_GPS.PositionUpdate += delegate
+			{
+				if (!thrown)
+				{
+					thrown = true;
+					throw new InvalidOperationException();
+				}
+			};
 			m_GPS.Open(m_LogFile);
 			try
 			{

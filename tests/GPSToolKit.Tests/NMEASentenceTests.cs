@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using Xunit;
 using PelnoTia.GPSToolKit.NMEA;
 using PelnoTia.GPSToolKit.NMEA.Exceptions;
@@ -44,6 +45,27 @@ namespace PelnoTia.GPSToolKit.Tests
 			GPGGASentence noFix = new GPGGASentence("$GPGGA,123520,4807.038,N,01131.000,E,0,00,,,M,,M,,*58");
 			Assert.False(noFix.FixGood);
 			Assert.Equal(ExtendedFixData.FixModeValue.Fix_2D_diff, new GPGGASentence("$GPGGA,123521,4807.038,N,01131.000,E,2,08,0.9,545.4,M,46.9,M,3,0120*7F").FixMode);
+		}
+
+		[Fact]
+		public void DecimalsReadAlikeInEveryCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			// Here a comma separates the decimals, and a dot the thousands.
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				GPGGASentence gga = new GPGGASentence(GGA);
+				Assert.Equal(0.9, gga.HDOP);
+				Assert.Equal(46.9, gga.GeoidHeightAboveWGS84);
+				GPRMBSentence rmb = new GPRMBSentence("$GPRMB,A,0.66,L,003,004,4917.24,N,12309.57,W,001.3,052.5,000.5,V*20");
+				Assert.Equal(-1222.32, rmb.CrossTrackError.ValueInMeters, 2);
+				Assert.Equal(52.5, rmb.TrueBearingToDest.ValueInDegrees, 6);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using PelnoTia.GPSToolKit.NMEA.Exceptions;
 
 namespace PelnoTia.GPSToolKit.NMEA.Sentences
@@ -131,7 +132,7 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 				string HDOPStr = SentenceParts[8];
 				if (HDOPStr!=String.Empty)
 				{
-					HDOP = Convert.ToDouble(HDOPStr);
+					HDOP = Convert.ToDouble(HDOPStr, CultureInfo.InvariantCulture);
 					// HDOP_Valid is set only after the conversion succeeds, so a bad number leaves
 					// it false.
 					HDOP_Valid = true;
@@ -151,7 +152,7 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 					{
 						throw new InvalidNMEASentenceException();
 					}
-					GeoidHeightAboveWGS84 = Convert.ToDouble(GeoidStr);
+					GeoidHeightAboveWGS84 = Convert.ToDouble(GeoidStr, CultureInfo.InvariantCulture);
 					GeoidHeightAboveWGS84Valid = true;
 				}
 			}

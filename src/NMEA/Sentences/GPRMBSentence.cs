@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace PelnoTia.GPSToolKit.NMEA.Sentences
 {
@@ -42,9 +43,9 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 				{
 					double distance;
 					if (direction == "L" || direction == "l")
-						distance = -(Convert.ToDouble(crosstrackdist));
+						distance = -(Convert.ToDouble(crosstrackdist, CultureInfo.InvariantCulture));
 					else
-						distance = Convert.ToDouble(crosstrackdist);
+						distance = Convert.ToDouble(crosstrackdist, CultureInfo.InvariantCulture);
 					CrossTrackError = new Distance(LinearMeasurement.NauticalMilesToMeters(distance));
 				}
 			}
@@ -67,21 +68,21 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 			{
 				string rangetodest = x[10];
 				if (rangetodest != string.Empty)
-					RangeToDest = new Distance(LinearMeasurement.NauticalMilesToMeters(Convert.ToDouble(rangetodest)));
+					RangeToDest = new Distance(LinearMeasurement.NauticalMilesToMeters(Convert.ToDouble(rangetodest, CultureInfo.InvariantCulture)));
 			}
 			catch {}
 			try
 			{
 				string truebearingtodest = x[11];
 				if (truebearingtodest != string.Empty)
-					TrueBearingToDest = new Angle(Convert.ToDouble(truebearingtodest));
+					TrueBearingToDest = new Angle(Convert.ToDouble(truebearingtodest, CultureInfo.InvariantCulture));
 			}
 			catch {}
 			try
 			{
 				string destclosingvelocity = x[12];
 				if (destclosingvelocity != string.Empty)
-					DestClosingVelocity = new Speed(SpeedMeasurement.KnotsToKPH(Convert.ToDouble(destclosingvelocity)));
+					DestClosingVelocity = new Speed(SpeedMeasurement.KnotsToKPH(Convert.ToDouble(destclosingvelocity, CultureInfo.InvariantCulture)));
 			}
 			catch {}
 			try
