@@ -12,6 +12,7 @@ namespace PelnoTia.GPSToolKit.Tests
 	public class NMEASentenceTests
 	{
 		internal const string GGA = "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47";
+		internal const string RMB = "$GPRMB,A,0.66,L,003,004,4917.24,N,12309.57,W,001.3,052.5,000.5,V*20";
 		internal const string RMC = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A";
 		internal const string GSA3D = "$GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*39";
 		internal const string GSA2D = "$GPGSA,A,2,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*38";
@@ -58,7 +59,7 @@ namespace PelnoTia.GPSToolKit.Tests
 				GPGGASentence gga = new GPGGASentence(GGA);
 				Assert.Equal(0.9, gga.HDOP);
 				Assert.Equal(46.9, gga.GeoidHeightAboveWGS84);
-				GPRMBSentence rmb = new GPRMBSentence("$GPRMB,A,0.66,L,003,004,4917.24,N,12309.57,W,001.3,052.5,000.5,V*20");
+				GPRMBSentence rmb = new GPRMBSentence(RMB);
 				Assert.Equal(-1222.32, rmb.CrossTrackError.ValueInMeters, 2);
 				Assert.Equal(52.5, rmb.TrueBearingToDest.ValueInDegrees, 6);
 			}
@@ -152,7 +153,7 @@ namespace PelnoTia.GPSToolKit.Tests
 		[Fact]
 		public void NavMergeCombinesRmbBodRteAndWpl()
 		{
-			NavData nav = new NMEANavData(new GPRMBSentence("$GPRMB,A,0.66,L,003,004,4917.24,N,12309.57,W,001.3,052.5,000.5,V*20")).MergeNavData(null);
+			NavData nav = new NMEANavData(new GPRMBSentence(RMB)).MergeNavData(null);
 			Assert.True(nav.IsValid);
 			Assert.Equal("003", nav.OriginWptName);
 			Assert.Equal("004", nav.DestWptName);
