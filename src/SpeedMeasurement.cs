@@ -29,11 +29,11 @@ namespace PelnoTia.GPSToolKit
 		}
 
 		/// <summary>
-		/// Example: 10 m/s is 36 KPH. The parameter is in metres per second despite its name.
+		/// Example: 10 m/s is 36 KPH.
 		/// </summary>
-		internal static double MetersPerSecToKPH(double Knots)
+		internal static double MetersPerSecToKPH(double MetersPerSec)
 		{
-			return (Knots * METERSPERSEC_TO_KPH);
+			return (MetersPerSec * METERSPERSEC_TO_KPH);
 		}
 
 		/// <summary>

@@ -21,8 +21,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 		{
 			PacketIDs.Clear();
 
-			bool D100 = false;
-			bool D200 = false;
+			bool L001 = false;
+			bool L002 = false;
 
 			foreach (ProtocolData data in p.ProtocolDataArray)
 			{
@@ -33,13 +33,13 @@ namespace PelnoTia.GPSToolKit.Garmin
 					// When both are advertised, link protocol 1 wins, because it is tested first
 					// below.
 					if (data.Data == 1)
-						D100 = true;
+						L001 = true;
 					else if (data.Data == 2)
-						D200 = true;
+						L002 = true;
 				}
 			}
 
-			if (D100 == true)
+			if (L001 == true)
 			{
 				PacketIDs.Add(typeof(CommandDataPacket),		(byte)0x0a);
 				PacketIDs.Add(typeof(RecordsPacket),			(byte)0x1b);
@@ -52,7 +52,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 				PacketIDs.Add(typeof(TrackHeaderPacket),		(byte)0x63);
 				PacketIDs.Add(typeof(PVTDataPacket),			(byte)0x33);
 			}
-			else if (D200 == true)
+			else if (L002 == true)
 			{
 				PacketIDs.Add(typeof(CommandDataPacket),		(byte)0x0b);
 				PacketIDs.Add(typeof(RecordsPacket),			(byte)0x23);

@@ -72,10 +72,10 @@ namespace PelnoTia.GPSToolKit.NMEA
 		{
 			// The whole file is loaded into memory at once. The cast to int limits the read to
 			// files under 2 GB.
-			byte[] sentence = new byte[m_FileStream.Length];
-			m_FileStream.Read(sentence, 0, (int)m_FileStream.Length);
+			byte[] contents = new byte[m_FileStream.Length];
+			m_FileStream.Read(contents, 0, (int)m_FileStream.Length);
 
-			foreach(byte b in sentence)
+			foreach(byte b in contents)
 			{
 				//Stop if the file has been closed
 				if (!m_EndEventHandler.WaitOne(0, true))

@@ -74,10 +74,10 @@ namespace PelnoTia.GPSToolKit.NMEA
 					if (i < 1)
 						throw new InvalidNMEASentenceException();
 				
-					string sLatDeg = strLat.Substring(0, i-2);
-					string sLatMin = strLat.Substring(i-2);
+					string sDeg = strLat.Substring(0, i-2);
+					string sMin = strLat.Substring(i-2);
 
-					double dLat = System.Convert.ToDouble(sLatDeg, CultureInfo.InvariantCulture) + (System.Convert.ToDouble(sLatMin, CultureInfo.InvariantCulture) / 60.0) ;
+					double dLat = System.Convert.ToDouble(sDeg, CultureInfo.InvariantCulture) + (System.Convert.ToDouble(sMin, CultureInfo.InvariantCulture) / 60.0) ;
 
 					if (dLat < 0)
 						throw new InvalidNMEASentenceException();
@@ -93,10 +93,10 @@ namespace PelnoTia.GPSToolKit.NMEA
 					if (i < 1)
 						throw new InvalidNMEASentenceException();
 				
-					sLatDeg = strLon.Substring(0, i-2);
-					sLatMin = strLon.Substring(i-2);
+					sDeg = strLon.Substring(0, i-2);
+					sMin = strLon.Substring(i-2);
 
-					double dLon = System.Convert.ToDouble(sLatDeg, CultureInfo.InvariantCulture) + (System.Convert.ToDouble(sLatMin, CultureInfo.InvariantCulture) / 60.0);
+					double dLon = System.Convert.ToDouble(sDeg, CultureInfo.InvariantCulture) + (System.Convert.ToDouble(sMin, CultureInfo.InvariantCulture) / 60.0);
 
 					if (dLon < 0)
 						throw new InvalidNMEASentenceException();

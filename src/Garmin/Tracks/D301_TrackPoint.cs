@@ -44,14 +44,14 @@ namespace PelnoTia.GPSToolKit.Garmin.Tracks
 		}
 		private void BuildRawData()
 		{
-			byte [] TempLat, TempLon, TempGarminTime, Temp3, Temp4;
+			byte [] TempLat, TempLon, TempGarminTime, TempAlt, TempDpth;
 			TempLat = BitConverter.GetBytes(m_Position.LatitudeInSemicircles);
 			TempLon = BitConverter.GetBytes(m_Position.LongitudeInSemicircles);
 			TempGarminTime = BitConverter.GetBytes(m_GarminTime);
-			Temp3 = BitConverter.GetBytes(m_alt);
-			Temp4 = BitConverter.GetBytes(m_dpth);
+			TempAlt = BitConverter.GetBytes(m_alt);
+			TempDpth = BitConverter.GetBytes(m_dpth);
 			// Five 4-byte fields plus one flag byte gives 21 bytes.
-			RawData = new byte[TempLat.Length + TempLon.Length + TempGarminTime.Length + Temp3.Length + Temp4.Length + 1];
+			RawData = new byte[TempLat.Length + TempLon.Length + TempGarminTime.Length + TempAlt.Length + TempDpth.Length + 1];
 			int j = 0;
 			TempLat.CopyTo(RawData, j);
 			j = j + TempLat.Length;
@@ -61,9 +61,9 @@ namespace PelnoTia.GPSToolKit.Garmin.Tracks
 			j = j + TempLat.Length;
 			TempGarminTime.CopyTo(RawData, j);
 			j = j + TempLat.Length;
-			Temp3.CopyTo(RawData, j);
+			TempAlt.CopyTo(RawData, j);
 			j = j + TempLat.Length;
-			Temp4.CopyTo(RawData, j);
+			TempDpth.CopyTo(RawData, j);
 			j = j + TempLat.Length;
 			RawData[j] = Convert.ToByte(m_NewTrackSegment);
 		}

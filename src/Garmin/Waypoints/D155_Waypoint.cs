@@ -54,7 +54,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 		/// Static, so it holds the raw bytes of the most recently parsed packet, shared by all
 		/// instances.
 		/// </summary>
-		private static byte[] m_tmp;
+		private static byte[] m_LastRawData;
 
     private Class                 m_wpt_class;
     private GarminWaypointColor   m_color;
@@ -93,7 +93,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			m_wpt_class = (Class) p.RawData[123];
 			m_smbl = (GarminSymbol) System.BitConverter.ToUInt16(p.RawData, 124);
 			m_dspl = (DisplayOptions)p.RawData[126];
-			m_tmp = p.RawData;			
+			m_LastRawData = p.RawData;			
 		}
 
 		public D155_Waypoint(Waypoint wpt) 
@@ -149,7 +149,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			
 			byte[] t_DistByte = System.BitConverter.GetBytes(m_dist);
 
-			byte[] t_sym_low_byte = System.BitConverter.GetBytes((ushort) m_smbl);
+			byte[] t_SymByte = System.BitConverter.GetBytes((ushort) m_smbl);
 
 			// Create bytes from our string data.
 			byte[] t_DistBytes = System.BitConverter.GetBytes(m_dist);
@@ -225,7 +225,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			RawData[t_pointer] = (byte)m_wpt_class;
 			t_pointer += 1;
 
-			t_sym_low_byte.CopyTo(RawData,t_pointer);
+			t_SymByte.CopyTo(RawData,t_pointer);
 			// Advances by 2, the width of the ushort symbol, which happens to equal the country
 			// length.
 			t_pointer += t_CountryByte.Length;

@@ -23,7 +23,7 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 				short prn = GPSToolKit.DATA_NOT_VALID;
 				Angle elevation = null;
 				Angle azimuth = null;
-				short stn = GPSToolKit.DATA_NOT_VALID;
+				short snr = GPSToolKit.DATA_NOT_VALID;
 				try
 				{
 					prn = Convert.ToInt16(x[idx]);
@@ -41,11 +41,11 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 				catch {}
 				try
 				{
-					stn = Convert.ToInt16(x[(idx + 3)]);
+					snr = Convert.ToInt16(x[(idx + 3)]);
 				}
 				catch {}
 				//Create satellite and add it to the current set
-				SatelliteArray.Add(new Satellite(prn,elevation,azimuth,stn));
+				SatelliteArray.Add(new Satellite(prn,elevation,azimuth,snr));
 			}
 			//Check if last sentence in set
 			if(Convert.ToInt16(x[1]) == Convert.ToInt16(x[2]))

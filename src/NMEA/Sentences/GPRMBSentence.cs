@@ -26,10 +26,10 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 			string[] x = sentence.Split(seps, 50);
 			try
 			{
-				string streergood = x[1];
-				if (streergood.Length == 1)
+				string navstatus = x[1];
+				if (navstatus.Length == 1)
 				{
-					if (streergood == "A" || streergood == "a")
+					if (navstatus == "A" || navstatus == "a")
 						NavGood = true;
 				}
 			}
