@@ -82,7 +82,7 @@ namespace PelnoTia.GPSToolKit
                     0);
                 // CreateFile returns INVALID_HANDLE_VALUE (-1), not zero, on failure; the handle
                 // is set to zero so the closed-port checks elsewhere work.
-                if (m_hCom == (IntPtr)(-1))
+                if (m_hCom == (IntPtr)INVALID_HANDLE_VALUE)
                 {
                     m_hCom = IntPtr.Zero;
                     throw new PortOpenException();

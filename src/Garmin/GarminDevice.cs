@@ -417,9 +417,8 @@ namespace PelnoTia.GPSToolKit.Garmin
 			{
 				ndx = WaitHandle.WaitAny(
 					waitHandles, RequestTimeoutMsecs, true); 
-				// 0x102 is the value WaitAny returns on timeout. Index 1 means the transfer is
-				// complete; index 0 loops again.
-				if (ndx == 0x00000102) //WAITHANDLE.WAIT_TIMEOUT
+				// Index 1 means the transfer is complete; index 0 loops again.
+				if (ndx == WaitHandle.WaitTimeout)
 				{
 					throw new TransferTimeoutException();
 				}
@@ -623,7 +622,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 			{
 				ndx = WaitHandle.WaitAny(
 					waitHandles, RequestTimeoutMsecs, true); 
-				if (ndx == 0x00000102) // WAITHANDLE.WAIT_TIMEOUT
+				if (ndx == WaitHandle.WaitTimeout)
 				{
 					throw new TransferTimeoutException();
 				}
@@ -737,7 +736,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 			{
 				ndx = WaitHandle.WaitAny(
 					waitHandles, RequestTimeoutMsecs, true); 
-				if (ndx == 0x00000102) // WAITHANDLE.WAIT_TIMEOUT
+				if (ndx == WaitHandle.WaitTimeout)
 				{
 					throw new TransferTimeoutException();
 				}

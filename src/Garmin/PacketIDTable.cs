@@ -3,6 +3,7 @@ using System.Collections;
 using PelnoTia.GPSToolKit.Garmin.Tracks;
 using PelnoTia.GPSToolKit.Garmin.Packets;
 using PelnoTia.GPSToolKit.Garmin.Exceptions;
+using PelnoTia.GPSToolKit.Garmin.Protocols;
 
 namespace PelnoTia.GPSToolKit.Garmin
 {
@@ -32,9 +33,9 @@ namespace PelnoTia.GPSToolKit.Garmin
 				{
 					// When both are advertised, link protocol 1 wins, because it is tested first
 					// below.
-					if (data.Data == 1)
+					if (data.Data == (int)LinkProtocols.L001_LinkProtocol1)
 						L001 = true;
-					else if (data.Data == 2)
+					else if (data.Data == (int)LinkProtocols.L002_LinkProtocol2)
 						L002 = true;
 				}
 			}

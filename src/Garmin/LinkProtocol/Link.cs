@@ -294,22 +294,22 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
             if (p.RawData == null)
                 p.RawData = new byte[0];
             byte[] Packet = new byte[p.RawData.Length + 6];
-            Packet[0] = 0x10;
+            Packet[0] = (byte)ASCIIValues.DLE;
             Packet[1] = (byte)PacketID;
             // The size byte holds only the low eight bits, so data longer than 255 bytes gives a
             // wrong size.
             Packet[2] = (byte)p.RawData.Length;
             p.RawData.CopyTo(Packet, 3);
             Packet[p.RawData.Length + 3] = (byte)CalculateChecksum((byte)PacketID, p.RawData);
-            Packet[p.RawData.Length + 4] = 0x10;
-            Packet[p.RawData.Length + 5] = 0x03;
+            Packet[p.RawData.Length + 4] = (byte)ASCIIValues.DLE;
+            Packet[p.RawData.Length + 5] = (byte)ASCIIValues.ETX;
 
             int numStuff = 0;
             // Only size, data and checksum are counted. The leading DLE and the closing DLE/ETX
             // stay single or the receiver could not find the frame edges.
             for (int i = 2; i < (Packet.Length - 2); i++)
             {
-                if (Packet[i] == 0x10)
+                if (Packet[i] == (byte)ASCIIValues.DLE)
                 {
                     numStuff++;
                 }
@@ -327,8 +327,8 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
                 while (ii < (Packet.Length - 2))
                 {
                     Packet2[jj] = Packet[ii];
-                    if (Packet2[jj] == 0x10)
-                        Packet2[++jj] = 0x10; //extra!
+                    if (Packet2[jj] == (byte)ASCIIValues.DLE)
+                        Packet2[++jj] = (byte)ASCIIValues.DLE; //extra!
                     ii++;
                     jj++;
                 }

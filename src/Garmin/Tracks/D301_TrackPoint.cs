@@ -12,8 +12,8 @@ namespace PelnoTia.GPSToolKit.Garmin.Tracks
 		/// Altitude and depth start at 1e25. They stay that way unless they are decoded or a valid
 		/// altitude is given.
 		/// </summary>
-		private float m_alt = 1e25f;
-		private float m_dpth = 1e25f;
+		private float m_alt = UNKNOWN_VALUE;
+		private float m_dpth = UNKNOWN_VALUE;
 
 		public D301_TrackPoint(TrackPointDataPacket p)
 		{

@@ -77,9 +77,9 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 																0xFF, 0xFF};
 		
 		private GarminPosition m_posn;
-		private float m_alt = (float)1.0E+25;
-		private float m_dpth = (float)1.0E+25;
-		private float m_dist = (float)1.0E+25;
+		private float m_alt = UNKNOWN_VALUE;
+		private float m_dpth = UNKNOWN_VALUE;
+		private float m_dist = UNKNOWN_VALUE;
 		private string m_state;
 		private string m_country;
 
@@ -167,7 +167,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 
 		/// <summary>
 		/// Builds a user waypoint from a toolkit Waypoint. Every string field except ident and
-		/// comment is empty, and altitude, depth and distance keep their initial 1.0E+25 values.
+		/// comment is empty, and altitude, depth and distance keep their initial UNKNOWN_VALUE.
 		/// </summary>
 		public  D108_Waypoint(Waypoint wpt)
 		{

@@ -71,7 +71,7 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol.PhysicalProtocol
                 byte[] DLE_Packet = SerialPort.ReadBinary(3, 500);
                 // The header must start with DLE (0x10). An empty read means the queue is drained,
                 // which is a different case from bad framing.
-                if (DLE_Packet.Length == 0 || DLE_Packet[0] != 0x10)
+                if (DLE_Packet.Length == 0 || DLE_Packet[0] != (byte)ASCIIValues.DLE)
                 {
                     if (DLE_Packet.Length == 0)
                     {
@@ -101,7 +101,7 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol.PhysicalProtocol
                     }
                     // A 0x10 inside the body is sent twice. The second copy is skipped so that
                     // only one is stored. The trailing DLE is exempt from this.
-                    if (ByteCount < Packet.Length - 2 && DLE_Packet[0] == 0x10 && Packet[ByteCount] == 0x10)
+                    if (ByteCount < Packet.Length - 2 && DLE_Packet[0] == (byte)ASCIIValues.DLE && Packet[ByteCount] == (byte)ASCIIValues.DLE)
                     {
                         if (DDLE_Read)
                         {
@@ -119,7 +119,7 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol.PhysicalProtocol
                 } while (ByteCount < Packet.Length - 1);
 
                 // Is this end of packet, more to read, and not EOF?
-                if (Packet[Packet.Length-2] != 0x10 || Packet[Packet.Length-1] != 0x03)
+                if (Packet[Packet.Length-2] != (byte)ASCIIValues.DLE || Packet[Packet.Length-1] != (byte)ASCIIValues.ETX)
                 {
                     throw new InvalidPacketException();
                 }
