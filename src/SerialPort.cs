@@ -115,9 +115,9 @@ namespace PelnoTia.GPSToolKit
                 dcb.BaudRate = m_BaudRate;
 
                 dcb.ByteSize = 8;
-                dcb.Parity = (byte)0;//NOPARITY;
+                dcb.Parity = 0;//NOPARITY;
                 // In the Win32 DCB, 0 means one stop bit, not zero stop bits.
-                dcb.StopBits = (byte)0;// ONESTOPBIT;
+                dcb.StopBits = 0;// ONESTOPBIT;
 
                 // DCB packs these flags as bitfields in Flags; these separate uint fields follow
                 // the native structure, so they are packed into Flags below.
@@ -129,8 +129,8 @@ namespace PelnoTia.GPSToolKit
                 dcb.fInX = 0;
                 dcb.fTXContinueOnXoff = 1;
 
-                dcb.EvtChar = (sbyte)13;
-                dcb.fNull = (uint)0;
+                dcb.EvtChar = 13;
+                dcb.fNull = 0;
 
                 const int RX_BUF_SIZE = 4096;
                 const int TX_BUF_SIZE = 4096;

@@ -300,12 +300,12 @@ namespace PelnoTia.GPSToolKit.Garmin
 					// A route waypoint packet is cast down to WaypointDataPacket so the same
 					// waypoint decoders can read it.
 					garminWpt = new D108_Waypoint(
-						(WaypointDataPacket)(RouteWaypointDataPacket)e.Packet);
+						(WaypointDataPacket)e.Packet);
 				} 
 				else if	(m_SupportedAppProtocols.Contains(DataTypes.D155_WptType))
 				{
 					garminWpt = new D155_Waypoint(
-						(WaypointDataPacket)(RouteWaypointDataPacket)e.Packet);
+						(WaypointDataPacket)e.Packet);
 				}
 				else
 				{
@@ -475,8 +475,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 			}
 
 			TransferCompletePacket transferCompletePacket = new TransferCompletePacket(CommandIDTable.Commands.Transfer_Wpt); 
-			bool ACKReceived = m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs); 
-			if (!ACKReceived)
+			if (!m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs))
 			{
 				throw new ACKNotReceivedException();
 			}
@@ -711,8 +710,7 @@ namespace PelnoTia.GPSToolKit.Garmin
 			}
 
 			TransferCompletePacket transferCompletePacket = new TransferCompletePacket(CommandIDTable.Commands.Transfer_Trk); 
-			bool ACKReceived = m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs); 
-			if (!ACKReceived)
+			if (!m_Link.SendPacket(transferCompletePacket, RequestTimeoutMsecs))
 			{
 				throw new ACKNotReceivedException();
 			}

@@ -72,10 +72,9 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
                 }
                 else
                 {
-                    byte PacketID = (byte)p.PacketID;
                     // This is the plain send without waiting, so acknowledging never blocks on the
                     // send mutex or waits for an answer.
-                    SendPacket(new AckPacket(PacketID)); //Send Ack
+                    SendPacket(new AckPacket(p.PacketID)); //Send Ack
                 }
                 //Received a ProtocolArrayPacket - update the table!
                 if (p.GetType() == typeof(ProtocolArrayPacket))
@@ -110,31 +109,31 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
             // Throws IndexOutOfRange on an array shorter than two bytes; OnRawPacketReceived's
             // catch hides it.
             byte PacketID = packet[1];
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(AckPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(AckPacket)))
                 return new AckPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(NakPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(NakPacket)))
                 return new NakPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(ProductDataPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(ProductDataPacket)))
                 return new ProductDataPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(ProtocolArrayPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(ProtocolArrayPacket)))
                 return new ProtocolArrayPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(RecordsPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(RecordsPacket)))
                 return new RecordsPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(WaypointDataPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(WaypointDataPacket)))
                 return new WaypointDataPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(TransferCompletePacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(TransferCompletePacket)))
                 return new TransferCompletePacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(RouteHeaderPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(RouteHeaderPacket)))
                 return new RouteHeaderPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(RouteWaypointDataPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(RouteWaypointDataPacket)))
                 return new RouteWaypointDataPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(RouteLinkPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(RouteLinkPacket)))
                 return new RouteLinkPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(TrackHeaderPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(TrackHeaderPacket)))
                 return new TrackHeaderPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(TrackPointDataPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(TrackPointDataPacket)))
                 return new TrackPointDataPacket(packet);
-            if ((byte)PacketID == PacketIDTable.GetPacketID(typeof(PVTDataPacket)))
+            if (PacketID == PacketIDTable.GetPacketID(typeof(PVTDataPacket)))
                 return new PVTDataPacket(packet);
 
             throw new InvalidPacketException();
@@ -290,17 +289,17 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
         /// </summary>
         protected virtual byte[] BuildSerialPacket(GarminPacket p)
         {
-            byte PacketID = (byte)p.PacketID;
+            byte PacketID = p.PacketID;
             if (p.RawData == null)
                 p.RawData = new byte[0];
             byte[] Packet = new byte[p.RawData.Length + 6];
             Packet[0] = (byte)ASCIIValues.DLE;
-            Packet[1] = (byte)PacketID;
+            Packet[1] = PacketID;
             // The size byte holds only the low eight bits, so data longer than 255 bytes gives a
             // wrong size.
             Packet[2] = (byte)p.RawData.Length;
             p.RawData.CopyTo(Packet, 3);
-            Packet[p.RawData.Length + 3] = (byte)CalculateChecksum((byte)PacketID, p.RawData);
+            Packet[p.RawData.Length + 3] = CalculateChecksum(PacketID, p.RawData);
             Packet[p.RawData.Length + 4] = (byte)ASCIIValues.DLE;
             Packet[p.RawData.Length + 5] = (byte)ASCIIValues.ETX;
 
@@ -355,7 +354,7 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol
         {
             if (Data == null)
                 Data = new byte[0];
-            byte byteSum = (byte)PacketID;
+            byte byteSum = PacketID;
             byteSum += (byte)Data.Length;
             foreach (byte b in Data)
                 byteSum += b;

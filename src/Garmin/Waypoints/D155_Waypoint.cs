@@ -130,8 +130,8 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 
 			// The stored altitude is used only for the airport class. Every other class gets an
 			// empty Altitude.
-			if ((int)m_wpt_class == (int)Class.apt_wpt_class)  // FW-v3.44?
-        wpt.Position.Altitude = new Altitude((double)m_alt);
+			if (m_wpt_class == Class.apt_wpt_class)  // FW-v3.44?
+        wpt.Position.Altitude = new Altitude(m_alt);
       else 
         wpt.Position.Altitude = new Altitude();
 
@@ -152,8 +152,6 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			byte[] t_SymByte = System.BitConverter.GetBytes((ushort) m_smbl);
 
 			// Create bytes from our string data.
-			byte[] t_DistBytes = System.BitConverter.GetBytes(m_dist);
-			
 			Encoding _enc = Encoding.Default;
 
       // Ident and comment are uppercased in place, so the fields keep the uppercase form after
@@ -201,7 +199,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			t_pointer += 40;
 
 			t_DistByte.CopyTo(RawData, t_pointer);
-			t_pointer += t_DistBytes.Length;
+			t_pointer += t_DistByte.Length;
 
 			t_FacilityByte.CopyTo(RawData,t_pointer);
 			t_pointer += 30;

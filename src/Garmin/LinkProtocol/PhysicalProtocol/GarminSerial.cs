@@ -82,7 +82,7 @@ namespace PelnoTia.GPSToolKit.Garmin.LinkProtocol.PhysicalProtocol
                         throw new InvalidPacketException();
                     }
                 }
-                int PacketLen = (int)DLE_Packet[2];
+                int PacketLen = DLE_Packet[2];
                 // Total size is DLE, ID and length, then PacketLen data bytes, then checksum, DLE
                 // and ETX. That is PacketLen plus 6. For example, a length of 4 gives 10 bytes.
                 byte[] Packet = new byte[PacketLen + 6];
