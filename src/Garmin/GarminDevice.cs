@@ -39,7 +39,11 @@ namespace PelnoTia.GPSToolKit.Garmin
 		/// after waiting.
 		/// </summary>
 		private GarminDeviceInfo m_DeviceInfo;
-		private SupportedApplicationProtocols m_SupportedAppProtocols;
+		/// <summary>
+		/// Empty until a protocol array packet arrives, so a device that never sends one supports
+		/// no protocol here.
+		/// </summary>
+		private SupportedApplicationProtocols m_SupportedAppProtocols = new SupportedApplicationProtocols(new ProtocolArrayPacket());
 		private System.Timers.Timer ConnectionTimer;
 
 		internal Link m_Link;

@@ -22,6 +22,13 @@ namespace PelnoTia.GPSToolKit.Garmin.Packets
 		
 		public ArrayList ProtocolDataArray = new ArrayList();
 
+		/// <summary>
+		/// An array with no entries.
+		/// </summary>
+		public ProtocolArrayPacket()
+		{
+		}
+
 		public ProtocolArrayPacket(byte[] packet)
 		{
 			SetRawData(packet);			
