@@ -5,11 +5,11 @@ namespace PelnoTia.GPSToolKit.Garmin.Tracks
 
 	abstract class GarminTrackPoint
 	{
-		protected const float FLOAT_COMPARISON_TOLERANCE = (float)(.00000000000000000001);
+		protected const float FLOAT_COMPARISON_TOLERANCE = 1e-20f;
 		/// <summary>
 		/// Marks a value the device does not know (1e25).
 		/// </summary>
-		protected const float UNKNOWN_VALUE = (float)(1e25);
+		protected const float UNKNOWN_VALUE = 1e25f;
 
 		protected GarminPosition m_Position; 
 		protected uint m_GarminTime; 

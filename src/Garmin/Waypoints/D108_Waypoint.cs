@@ -178,7 +178,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 				// The toolkit's DefaultColor becomes 16, which is not a member of
 				// GarminWaypointColor. Reading goes the other way and only maps 255 to
 				// DefaultColor.
-				m_color = (D108_Waypoint.GarminWaypointColor)16;	
+				m_color = (GarminWaypointColor)16;	
 			}
 			else
 			{

@@ -103,9 +103,9 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
       // DefaultColor maps to 16, which is outside the named color values. Other colors are cast by
       // their numeric value.
       if (wpt.Color == Waypoint.WaypointColor.DefaultColor)
-        m_color = (PelnoTia.GPSToolKit.Garmin.Waypoints.D155_Waypoint.GarminWaypointColor)16;
+        m_color = (GarminWaypointColor)16;
 			else
-        m_color = (PelnoTia.GPSToolKit.Garmin.Waypoints.D155_Waypoint.GarminWaypointColor)wpt.Color;
+        m_color = (GarminWaypointColor)wpt.Color;
       
 			m_smbl = TranslateToGarminSymbol(wpt.Symbol); 
 
@@ -125,7 +125,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Waypoints
 			Waypoint wpt = 	new Waypoint(m_ident, 
 				new Position(m_posn.Latitude,m_posn.Longitude),
 				TranslateToWaypointSymbol(m_smbl),
-				PelnoTia.GPSToolKit.Waypoint.WaypointColor.DefaultColor,
+				Waypoint.WaypointColor.DefaultColor,
 				m_comment);
 
 			// The stored altitude is used only for the airport class. Every other class gets an
