@@ -19,7 +19,7 @@ namespace PelnoTia.GPSToolKit.Garmin.Tracks
                 m_GarminTime = BitConverter.ToUInt32(p.RawData, 8);
                 // Both 0x7FFFFFFF and 0xFFFFFFFF are mapped to zero, so ToTrackPoint turns them
                 // into the epoch itself rather than a date far in the future.
-                if (m_GarminTime == 2147483647 || m_GarminTime == 0xFFFFFFFF)
+                if (m_GarminTime == 0x7FFFFFFF || m_GarminTime == 0xFFFFFFFF)
                     m_GarminTime = 0;
                 m_NewTrackSegment = BitConverter.ToBoolean(p.RawData, 12);
             }
