@@ -22,14 +22,14 @@ namespace PelnoTia.GPSToolKit.NMEA.Sentences
 			catch {}
 			try
 			{
-				string tempstring = x[5];
+				string timestr = x[5];
 				int hour = 0, min = 0, sec = 0;
 				// Time is hhmmss. A shorter field gives midnight on the minimal date.
-				if (tempstring.Length > 5)
+				if (timestr.Length > 5)
 				{
-					hour = Convert.ToInt32(tempstring.Substring(0, 2));
-					min = Convert.ToInt32(tempstring.Substring(2, 2));
-					sec = Convert.ToInt32(tempstring.Substring(4,2));
+					hour = Convert.ToInt32(timestr.Substring(0, 2));
+					min = Convert.ToInt32(timestr.Substring(2, 2));
+					sec = Convert.ToInt32(timestr.Substring(4,2));
 				}
 				// Only the time of day is meaningful. The date part is fixed at 1/1/1.
 				FixDateTime = new DateTime(1,1,1,hour,min,sec);
